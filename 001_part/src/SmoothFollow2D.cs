@@ -4,6 +4,14 @@ using UnityEngine;
 [Serializable]
 public partial class SmoothFollow2D : MonoBehaviour
 {
+    public Transform target;
+    public float smoothTime;
+    public bool offset;
+    private bool enabledT;
+    private Transform thisTransform;
+    private float offsetNum;
+    private Vector2 velocity;
+
     // Sets the default smoothing time and enables following.
     public SmoothFollow2D()
     {

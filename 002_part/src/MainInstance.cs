@@ -68,6 +68,7 @@ public class MainInstance : MonoBehaviour {
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		PlayGamesPlatform.DebugLogEnabled = true;
 		PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(success => { return; });
 		
 		lastPlankMaterial = (Material)Resources.Load("Planks_Wood");
 
@@ -391,7 +392,7 @@ public class MainInstance : MonoBehaviour {
 		float bottomScale = (float)bottomHit.position.y;
 		// Checked before this plank's points are added; gotMaster keeps it to one unlock per
 		// session.
-		if(!gotMaster && score >= 16000){
+		if(!gotMaster && this.score >= 16000){
 			unlock(ACHIEVEMENT_MASTER);
 			gotMaster = true;
 		}
