@@ -44,7 +44,7 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			GameObject copy = new GameObject(source.name + "(Clone)") { tag = source.tag };
-			foreach (Component c in source.components.Skip(1)) {
+			foreach (Component c in source.components.Skip(1)) { // the copy has its own Transform
 				Component k = c.clone();
 				k.gameObject = copy;
 				copy.components.Add(k);
