@@ -19,10 +19,8 @@ public class Game {
 		return o;
 	}
 
-	static Renderer paint(GameObject o, string material) {
-		Renderer r = o.AddComponent<Renderer>();
-		r.material = (Material)Resources.Load(material);
-		return r;
+	static void paint(GameObject o, string material) {
+		o.AddComponent<Renderer>().material = (Material)Resources.Load(material);
 	}
 
 	// A new launch: a fresh scene, woken, and its first frame run.
