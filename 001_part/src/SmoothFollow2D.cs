@@ -7,7 +7,7 @@ public partial class SmoothFollow2D : MonoBehaviour
     public Transform target;
     public float smoothTime;
     public bool offset;
-    private bool enabledT;
+    private bool following;
     private Transform thisTransform;
     private float offsetNum;
     private Vector2 velocity;
@@ -16,7 +16,7 @@ public partial class SmoothFollow2D : MonoBehaviour
     public SmoothFollow2D()
     {
         smoothTime = 0.3f;
-        enabledT = true;
+        following = true;
         return;
     }
     // Caches the transform and computes the depth offset for the screen's aspect ratio.
@@ -43,7 +43,7 @@ public partial class SmoothFollow2D : MonoBehaviour
         bool _bool1 =  true;
 
         // Only executes if following is enabled
-        if (enabledT == _bool1)
+        if (following == _bool1)
         {
             // Stores the y position of target
             float _y = target.position.y;
@@ -86,12 +86,12 @@ public partial class SmoothFollow2D : MonoBehaviour
     /// </summary>
     public virtual void enable()
     {
-        enabledT = true;
+        following = true;
         return;
     }
     public virtual void disable()
     {
-        enabledT = false;
+        following = false;
         return;
     }
     public virtual void Main()
