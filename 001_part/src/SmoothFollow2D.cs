@@ -17,7 +17,6 @@ public partial class SmoothFollow2D : MonoBehaviour
     {
         smoothTime = 0.3f;
         following = true;
-        return;
     }
     // Caches the transform and computes the depth offset for the screen's aspect ratio.
     public virtual void Start()
@@ -27,59 +26,29 @@ public partial class SmoothFollow2D : MonoBehaviour
         // Returns correct offset for certain screens resolutions
         if (offset)
         {
-            // Adding 0f forces float division; integer width/height would truncate, e.g. 1920/1080
-            // would give 1 instead of about 1.78.
-            float _widthHeight = (Screen.width + 0f)/ (Screen.height + 0f);
-            // Wider screens push the camera further back: at 16:9 (about 1.78) the offset is about
-            // 17.87, giving z of about 3.52.
-            offsetNum = _widthHeight * 15.12f - 9.01f;
+            // Width over height, in float division; wider screens push the camera further back: at
+            // 16:9 (about 1.78) the offset is about 17.87, giving z of about 3.52.
+            offsetNum = (float)Screen.width / Screen.height * 15.12f - 9.01f;
         }
-        return;
     }
 
     // Update is called once per frame
     public virtual void Update()
     {
-        bool _bool1 =  true;
-
         // Only executes if following is enabled
-        if (following == _bool1)
+        if (following)
         {
-            // Stores the y position of target
-            float _y = target.position.y;
-
             // Smoothly moves the y position toward the target's y position plus 3
-            float _y1 =  Mathf.SmoothDamp(thisTransform.position.y, _y + 3, ref velocity.y, smoothTime);
+            Vector3 position = thisTransform.position;
+            position.y = Mathf.SmoothDamp(position.y, target.position.y + 3, ref velocity.y, smoothTime);
 
-            // Sets current transform.
-            Vector3 _currentTransform = thisTransform.position;
+            // Sets the z position from the offset; offsetNum stays 0 when offset is false, so z is
+            // then -14.35.
+            position.z = -14.35f + offsetNum;
 
-            float _y2;
-            Vector3 _transformPosition1;
-
-            // Assigns the z-Position
-            float zPostion;
-
-            // Assigns the target transform
-            Vector3 targetPosition;
-
-            // Only y changes here; x and z keep the camera's current values until z is overwritten
-            // below.
-            _y2 = _currentTransform.y = _y1;
-
-            // Applies the new y position
-            _transformPosition1 = thisTransform.position = _currentTransform;
-            // offsetNum stays 0 when offset is false, so z is then -14.35.
-            zPostion = -14.35f + offsetNum;
-
-            // Sets the z position from the offset
-            targetPosition = thisTransform.position;
-            targetPosition.z = zPostion;
-
-            // Applies the new z position
-            thisTransform.position = targetPosition;
+            // Applies the new position
+            thisTransform.position = position;
         }
-        return;
     }
     /// <summary>
     /// Resumes following on the next Update; velocity is not reset.
@@ -87,15 +56,12 @@ public partial class SmoothFollow2D : MonoBehaviour
     public virtual void enable()
     {
         following = true;
-        return;
     }
     public virtual void disable()
     {
         following = false;
-        return;
     }
     public virtual void Main()
     {
-        return;
     }
 }
