@@ -392,7 +392,7 @@ public class MainInstance : MonoBehaviour {
 		float bottomScale = (float)bottomHit.position.y;
 		// Checked before this plank's points are added; gotMaster keeps it to one unlock per
 		// session.
-		if(!gotMaster && this.score >= 16000){
+		if(!gotMaster && score >= 16000){
 			unlock(ACHIEVEMENT_MASTER);
 			gotMaster = true;
 		}
@@ -400,9 +400,8 @@ public class MainInstance : MonoBehaviour {
 		// Scales the plank height between bottomHit and topHit to 0..10. E.g. bottom 0, top 20,
 		// plank at 5 gives 2.5, floored to 2, so change is 12.
 		surplus = 10 * (surplus-bottomScale) / (topScale-bottomScale);
-		// This local shadows the score field; the total uses this.score.
-		int score = Mathf.FloorToInt(surplus);
-		int change = (10 + score);
+		int bonus = Mathf.FloorToInt(surplus);
+		int change = 10 + bonus;
 		theBallObj.GetComponent<SphereScript>().fallThrough();
 		setScore(this.score+change);
 		// The ad counter grows by the points scored and is saved at once.
