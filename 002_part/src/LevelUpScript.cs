@@ -12,7 +12,7 @@ public class LevelUpScript : MonoBehaviour {
 	private Font RandomFont(){
 		// The integer Range excludes the upper bound, so the index stays within the array; an
 		// empty fonts array throws.
-		return fonts[Mathf.FloorToInt(UnityEngine.Random.Range(0,fonts.Length))];
+		return fonts[UnityEngine.Random.Range(0,fonts.Length)];
 	}
 
 	public void notify(string top, string bottom){

@@ -388,8 +388,8 @@ public class MainInstance : MonoBehaviour {
 		theCameraObj.GetComponent<Animation> ().Play("tofake");
 	}
 	public void addScore(float surplus){ 
-		float topScale = (float)topHit.position.y;
-		float bottomScale = (float)bottomHit.position.y;
+		float topScale = topHit.position.y;
+		float bottomScale = bottomHit.position.y;
 		// Checked before this plank's points are added; gotMaster keeps it to one unlock per
 		// session.
 		if(!gotMaster && score >= 16000){
