@@ -384,7 +384,8 @@ public class MainInstance : MonoBehaviour {
 		level = 0;
 
 		realboards.transform.position = realboardsStart;
-	}    void playFake(){ //called by uiscript reload
+	}
+	void playFake(){ //called by uiscript reload
 		theCameraObj.GetComponent<Animation> ().Play("tofake");
 	}
 	public void addScore(float surplus){ 
